@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Scripts
+{
+    /// <summary>
+    /// Empty MonoBehaviour; holds no state or behaviour.
+    /// </summary>
+    public class EditorUIScript : MonoBehaviour
+    {
+    }
+}
