@@ -151,6 +151,11 @@ namespace Assets.Scripts
             }
         }
 
+        private void Start()
+        {
+            ManualStart();
+        }
+
         /// <summary>
         /// Meta and the mouse handler are set up before LoadSaveInit, whose flow leads to
         /// OnLoadSave.

@@ -24,15 +24,15 @@ namespace Assets.Scripts.Grid
 
             switch (dir)
             {
-                case global::Side.Right:
+                case Side.Right:
                     return pins;
-                case global::Side.Down:
+                case Side.Down:
                     // Each clockwise step from Right shifts the pins by one side, so Down is 1,
                     // Left is 2 and Up is 3.
                     return pins.Shift(1);
-                case global::Side.Left:
+                case Side.Left:
                     return pins.Shift(2);
-                case global::Side.Up:
+                case Side.Up:
                     return pins.Shift(3);
             }
 

@@ -23,7 +23,7 @@ namespace Assets.Scripts.Grid {
         /// The first four entries follow the side order 0 to 3; each "+" entry repeats a side with
         /// a suffix, giving eight rotation names in all.
         /// </summary>
-        protected override List<string> AvailableRotations { get; } = new List<string> {Side.Right.ToString(), Side.Down.ToString(), Side.Left.ToString(), Side.Up.ToString(), Side.Right + "+", Side.Down + "+", Side.Left + "+", Side.Up + "+"};
+        protected override List<string> AvailableRotations => new List<string> {Side.Right.ToString(), Side.Down.ToString(), Side.Left.ToString(), Side.Up.ToString(), Side.Right + "+", Side.Down + "+", Side.Left + "+", Side.Up + "+"};
         public override JsonPuzzleParts Parts => Main.Instance.Parts;
 
         protected override Pins GetBySide(string side, Pins pins) {
@@ -138,12 +138,12 @@ namespace Assets.Scripts.Grid {
                 }
             }
 
-            Generate(paintedSet, grid.Where(point => point.X < 2), dbg: 11);
+            Generate(paintedSet, grid.Where(point => point.X < 2), limit: 11);
         }
 
         public void GenerateAll() {
             // Generates over every point but passes only the cells whose Shape is not "None".
-            Generate(null, grid.Where(point => true), dbg: 555, points: grid.WhereCell(cell => cell.Shape != "None").ToList());
+            Generate(null, grid.Where(point => true), limit: 555, alreadyOnBoardCells: grid.WhereCell(cell => cell.Shape != "None").ToList());
         }
 
         public void GenerateHorizontalHalf() {

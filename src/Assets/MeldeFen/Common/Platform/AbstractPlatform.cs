@@ -1,5 +1,6 @@
 using I2.Loc;
 using UnityEngine;
+using Assets.Scripts;
 
 namespace Assets.MeldeFen.Common.Platform
 {

@@ -1,0 +1,13 @@
+using Assets.Scripts.Controllers.Platform;
+using Gamelogic;
+
+namespace Assets.Scripts.Analytics
+{
+    public class AnalyticsInst : Singleton<AnalyticsInst>
+    {
+        public void ManualStart()
+        {
+            Platf.Inst.InitAnalytics();
+        }
+    }
+}
