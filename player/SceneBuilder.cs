@@ -23,7 +23,7 @@ namespace Player
     {
         public const string SoundControllerPrefab = "Sound Controller";
 
-        public static void Build(bool editor)
+        public static void Build(bool editor, int pack)
         {
             var camera = new GameObject("Main Camera");
             camera.transform.localPosition = new Vector3(0, 0, -10);
@@ -31,6 +31,7 @@ namespace Player
             camera.AddComponent<tk2dCamera>();
 
             var main = new GameObject("Main").AddComponent<Main>();
+            main.loadPack = pack;
             main.cellPrefab = CellPrefab("Cell", false);
             main.flatHexCellPrefab = CellPrefab("FlatHexCell", false);
             main.flatTriCellPrefab = CellPrefab("FlatTriCell", true);

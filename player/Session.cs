@@ -23,6 +23,7 @@ namespace Player
         public string Assets = "src/Assets";
         public SystemLanguage Language = SystemLanguage.English;
         public string PlayerId = "player1";
+        public int Pack = 1;
 
         public static Options Parse(string[] args)
         {
@@ -38,6 +39,7 @@ namespace Player
                     case "--assets": o.Assets = value; break;
                     case "--lang": o.Language = (SystemLanguage) Enum.Parse(typeof(SystemLanguage), value, true); break;
                     case "--player-id": o.PlayerId = value; break;
+                    case "--pack": o.Pack = int.Parse(value); break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }
             }
@@ -84,7 +86,7 @@ namespace Player
             Application.ExternalCallHandler = null;
             PlayGamesPlatform.StoreFolder = Path.GetFullPath(Path.Combine(options.Data, "cloud"));
             if (Application.platform == RuntimePlatform.WebGLPlayer) page = new WebPage(Path.Combine(options.Data, "server"), options.PlayerId);
-            SceneBuilder.Build(editor);
+            SceneBuilder.Build(editor, options.Pack);
             RunFrames(MinFrames);
         }
 
@@ -103,8 +105,21 @@ namespace Player
             }
         }
 
-        /// <summary>Runs one typed command; false once it is quit.</summary>
+        /// <summary>Runs one typed command; false once it is quit. A command that fails says why.</summary>
         public bool Run(string line)
+        {
+            try
+            {
+                return Execute(line);
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidOperationException || e is NullReferenceException)
+            {
+                output.WriteLine("cannot " + line.Trim() + ": " + e.Message);
+                return true;
+            }
+        }
+
+        private bool Execute(string line)
         {
             var words = line.Trim().Split(new[] {' '}, 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#")) return true;
@@ -185,12 +200,15 @@ namespace Player
         {
             if (cell != null)
             {
-                var target = Printer.ShownCells().FirstOrDefault(c => c.name == cell) ?? throw new ArgumentException("no cell " + cell + " shown");
+                var target = Printer.ShownCells().FirstOrDefault(c => Plain(c.name) == Plain(cell)) ?? throw new ArgumentException("no cell " + cell + " shown");
                 Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
             }
             Input.SetMouseButton(button, held);
             RunFrames(frames);
         }
+
+        /// <summary>A cell's name without its brackets and spaces, as "1,0" for "(1, 0)".</summary>
+        private static string Plain(string name) => name.Replace(" ", "").Trim('(', ')');
 
         /// <summary>Holds the keys (joined by '+') for a frame, then lets them go.</summary>
         private void Key(string keys)

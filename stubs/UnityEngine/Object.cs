@@ -63,12 +63,21 @@ namespace UnityEngine
                 foreach (var field in type.GetFields(flags))
                 {
                     var serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
-                    if (!serialized || field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsInitOnly || typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    if (!serialized || field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsInitOnly || !Copied(field.FieldType))
                         continue;
                     field.SetValue(to, Remap(field.GetValue(from), map));
                 }
             }
         }
+
+        /// <summary>
+        /// Values, strings, objects and lists of them are copied; anything else, such as a
+        /// button's click event, stays the copy's own new one, so listeners added at run time
+        /// are not shared.
+        /// </summary>
+        private static bool Copied(Type type) =>
+            type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || type.IsArray ||
+            type.IsGenericType && typeof(IList).IsAssignableFrom(type);
 
         private static object Remap(object value, Dictionary<Object, Object> map)
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using ProtoBuf;
 
 namespace Assets.Scripts
@@ -47,6 +48,7 @@ namespace Assets.Scripts
         public List<int> puzzleCellsIndexes;
 
         /// <summary>"WxH", as the editor's size list writes sizes.</summary>
+        [JsonIgnore]
         public string StringSize => width + "x" + height;
     }
 

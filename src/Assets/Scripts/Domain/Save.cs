@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace Assets.Scripts.Domain
 {
@@ -25,11 +26,14 @@ namespace Assets.Scripts.Domain
         public List<int> lastLevelPlayedCellIndexes;
         public List<int> lastLevelFixedCellIndexes;
 
+        [JsonIgnore]
         public TimeSpan FreeLotWait => lastTimeGotFreeDate + FreeLotPeriod - DateTime.Now;
 
+        [JsonIgnore]
         public bool HasFree => FreeLotWait <= TimeSpan.Zero;
 
         /// <summary>The highest level number completed in any pack, 0 with none.</summary>
+        [JsonIgnore]
         public int BiggestComplete => completed.Keys.Select(key => int.Parse(key.Split('-')[1])).DefaultIfEmpty(0).Max();
 
         public IEnumerable<string> GetCompletedOfPack(int pack) => completed.Keys.Where(key => key.StartsWith(pack + "-"));

@@ -25,9 +25,10 @@ namespace Assets.Scripts.Grid
         protected readonly IGrid<PuzzleCell, TPoint> grid;
         private readonly IMap3D<TPoint> map;
         /// <summary>
-        /// Null until SaveAsJsonDictionary runs, and FillWithSaved does nothing before that.
+        /// Null until SaveAsJsonDictionary runs, and FillWithSaved does nothing before that. It is
+        /// shared by the boards of one point type, so a rebuilt board takes back the old one's cells.
         /// </summary>
-        private Dictionary<TPoint, JsonCell> savedCells;
+        private static Dictionary<TPoint, JsonCell> savedCells;
 
         protected GridSetup(IGrid<PuzzleCell, TPoint> grid, IMap3D<TPoint> map)
         {
