@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,7 @@ using Assets.TK2DEasyBinding.Bindings;
 using Kender.uGUI;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -20,15 +22,19 @@ namespace Player
             {
                 if (binding.Path.EndsWith(".IsVisible")) o.WriteLine("[" + binding.Path.Split('.')[0] + "]");
                 else if (binding is tk2dTextBinding) o.WriteLine("  " + binding.Path + ": " + binding.Value());
-                else if (binding is tk2dVisibilityBinding) o.WriteLine("  " + binding.Path + " (shown)");
+                else if (binding is tk2dVisibilityBinding) o.WriteLine("  " + binding.Path + ": " + binding.Value());
                 else if (binding is AbstractItemsBinding) Items(o, binding);
                 else if (binding.GetComponent<Button>() == null || binding.GetComponent<Button>().interactable) o.WriteLine("  " + binding.Path + " (button)");
                 else o.WriteLine("  " + binding.Path + " (button, disabled)");
             }
+            foreach (var button in Object.FindObjectsOfType<Button>().Where(b => b.GetComponent<tk2dBinding>() == null && b.transform.parent.GetComponent<AbstractItemsBinding>() == null))
+                o.WriteLine("  " + button.transform.parent.name + "/" + button.name + " (button)");
             if (Main.Instance.IsEditorMode) Editor(o);
             var cells = ShownCells().ToList();
             if (cells.Count > 0) o.WriteLine(Main.Instance.root.activeInHierarchy ? "board:" : "parts:");
-            foreach (var cell in cells) o.WriteLine("  " + Describe(cell));
+            // The parts picker lays its parts out first; the empty cells after them are left out.
+            var shown = Main.Instance.root.activeInHierarchy ? cells.Count : cells.FindLastIndex(c => c.Shape != "None") + 1;
+            foreach (var cell in cells.Take(Math.Max(shown, 1))) o.WriteLine("  " + Describe(cell));
         }
 
         private static void Items(TextWriter o, tk2dBinding list)

@@ -239,9 +239,11 @@ namespace Player
             return go;
         }
 
+        /// <summary>A screen, hidden until the game opens it.</summary>
         private static GameObject View(GameObject ui, string name)
         {
             var view = Child(name, ui);
+            view.SetActive(false);
             Visibility(view, name + ".IsVisible");
             return view;
         }

@@ -112,9 +112,9 @@ namespace Player
             {
                 return Execute(line);
             }
-            catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidOperationException || e is NullReferenceException)
+            catch (Exception e)
             {
-                output.WriteLine("cannot " + line.Trim() + ": " + e.Message);
+                output.WriteLine("cannot " + line.Trim() + ": " + (e.InnerException ?? e).Message);
                 return true;
             }
         }
@@ -170,15 +170,17 @@ namespace Player
         private static T Widget<T>(string name) where T : Component =>
             UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(w => w.name == name) ?? throw new ArgumentException("no widget " + name);
 
-        /// <summary>Clicks the shown buttons bound to the path.</summary>
+        /// <summary>Clicks the shown buttons bound to the path, or else the shown button "Parent/Name".</summary>
         private void Click(string path)
         {
-            var bindings = UnityEngine.Object.FindObjectsOfType<tk2dBinding>().Where(b => b.Path == path).ToList();
-            if (bindings.Count == 0) output.WriteLine("nothing shown to click at " + path);
-            foreach (var binding in bindings)
+            var targets = UnityEngine.Object.FindObjectsOfType<tk2dBinding>().Where(b => b.Path == path).Select(b => b.gameObject).ToList();
+            if (targets.Count == 0)
+                targets = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.transform.parent.name + "/" + b.name == path).Select(b => b.gameObject).ToList();
+            if (targets.Count == 0) output.WriteLine("nothing shown to click at " + path);
+            foreach (var target in targets)
             {
-                binding.GetComponent<tk2dUIItem>()?.Click();
-                binding.GetComponent<Button>()?.Click();
+                target.GetComponent<tk2dUIItem>()?.Click();
+                target.GetComponent<Button>()?.Click();
             }
         }
 

@@ -118,7 +118,7 @@ namespace Assets.Scripts.View.Handler
                 var pack = binding.Transform(() => PacksView.Pack3).Find("Lock");
                 if (!pack.gameObject.activeInHierarchy)
                 {
-                    pack = binding.Transform(propertyExpression).Find("WebGLVersion/Button2/Lock");
+                    pack = binding.Transform(propertyExpression).Find("WebGLVersion/Button3/Lock");
                 }
                 
                 if (!canOpen)
