@@ -94,10 +94,10 @@ public class GameServer : IDisposable
         {
             var stored = JObject.Parse(File.ReadAllText(SavePath(playerId)));
             var save = JObject.Parse((string) stored["json"]);
+            var version = (int) stored["version"] + 1;
             save["hints"] = (int) save["hints"] + hints;
-            stored["json"] = save.ToString(Formatting.None);
-            stored["version"] = (int) stored["version"] + 1;
-            File.WriteAllText(SavePath(playerId), stored.ToString(Formatting.None));
+            save["version"] = version;
+            File.WriteAllText(SavePath(playerId), JsonConvert.SerializeObject(new {version, json = save.ToString(Formatting.None)}));
         }
     }
 
