@@ -773,11 +773,11 @@ namespace Assets.Scripts
                 puzzleCells.Remove(keyValuePair.Key);
             }
 
-            if (gridSetup.GridShape == GridShape.Square || gridSetup.GridShape == GridShape.Hexagon)
+            if (level.gridType == GridShape.Square || level.gridType == GridShape.Hexagon)
             {
                 puzzleCells.Shuffle();
             }
-            else if (gridSetup.GridShape == GridShape.Triangle)
+            else if (level.gridType == GridShape.Triangle)
             {
                 // On triangle grids each slot points up or down. The flipped pattern is recorded
                 // first so that flipped cells are shuffled only among flipped slots, and unflipped
