@@ -62,8 +62,6 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId) => loaded = true;
 
-        public bool IsLoaded() => loaded;
-
         public void Show()
         {
             if (!loaded) return;

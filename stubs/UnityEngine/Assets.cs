@@ -51,7 +51,6 @@ namespace UnityEngine
     public class SpriteRenderer : Behaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class BoxCollider : Component
@@ -80,7 +79,6 @@ namespace UnityEngine
     {
         RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
     }
 
     /// <summary>A blank placeholder image of its size; EncodeToPNG gives a valid PNG of it.</summary>

@@ -158,8 +158,6 @@ namespace UnityEngine
             return r.coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) => routines.RemoveAll(r => r.owner == owner);
-
         internal static void AddInvoke(MonoBehaviour target, string method, float delay) =>
             invokes.Add(new Invocation {target = target, method = method, time = Time.time + delay});
 

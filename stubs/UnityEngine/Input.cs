@@ -71,8 +71,6 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
-
         public static Camera main => FindObjectOfType<Camera>();
 
         public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x, p.y, p.z - transform.position.z);
@@ -104,7 +102,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string dataPath { get; set; } = "src/Assets";
         public static string persistentDataPath { get; set; } = "data";
-        public static int targetFrameRate { get; set; } = 60;
 
         /// <summary>Receives what the game asks of the web page that plays it.</summary>
         public static Action<string, object[]> ExternalCallHandler { get; set; }
@@ -119,7 +116,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
         public static void LogError(object message) => Console.WriteLine(message);
         public static void LogException(Exception e) => Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
     }

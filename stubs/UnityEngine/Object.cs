@@ -108,10 +108,6 @@ namespace UnityEngine
             if (obj != null) Engine.DestroyNow(obj);
         }
 
-        public static void DontDestroyOnLoad(Object obj)
-        {
-        }
-
         public static Object FindObjectOfType(Type type) => Engine.ActiveComponents(type).FirstOrDefault();
 
         public static T FindObjectOfType<T>() where T : Object => (T) FindObjectOfType(typeof(T));
@@ -133,7 +129,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInChildren<T>() => gameObject.GetComponentsInChildren<T>().FirstOrDefault();
     }
 
     public class Behaviour : Component
@@ -153,8 +148,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public sealed class GameObject : Object
@@ -179,7 +172,6 @@ namespace UnityEngine
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public GameObject gameObject => this;
-        public string tag = "Untagged";
 
         public void SetActive(bool value)
         {
@@ -240,7 +232,7 @@ namespace UnityEngine
             GameObject copy;
             using (Engine.Prefab())
             {
-                copy = new GameObject(name) {active = active, tag = tag};
+                copy = new GameObject(name) {active = active};
             }
             map[this] = copy;
             map[transform] = copy.transform;

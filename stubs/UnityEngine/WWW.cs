@@ -60,8 +60,6 @@ namespace UnityEngine
     {
         private readonly List<System.Action<MultipartFormDataContent>> parts = new List<System.Action<MultipartFormDataContent>>();
 
-        public void AddField(string fieldName, string value) => parts.Add(c => c.Add(new StringContent(value), fieldName));
-
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) =>
             parts.Add(c => c.Add(new ByteArrayContent(contents), fieldName, fileName ?? fieldName + ".dat"));
 
