@@ -62,6 +62,7 @@ namespace Assets.Scripts
             TopFirst.FirstOrDefault(handler => handler.IsVisible)?.OnBackButton();
         }
 
+        /// <summary>A numbered board shows each cell's place in the grid's order; bg names the cells' background.</summary>
         public static IGridSetup CreateRectGrid(GameObject root, int width, int height, float scale, bool numbered = false, string bg = null)
         {
             var grid = new RectGrid<PuzzleCell>(width, height);
@@ -122,6 +123,7 @@ namespace Assets.Scripts
             cell.View.Init();
             cell.Behaviour = behaviour(cell);
             cell.Init(sideNumber);
+            // The setters draw the cell's state on its view: an empty part, its mode, background and number.
             cell.Shape = cell.Shape;
             cell.Mode = cell.Mode;
             cell.Bg = bg ?? cell.Bg;
