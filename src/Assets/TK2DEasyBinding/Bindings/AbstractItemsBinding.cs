@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Gamelogic;
 using UnityEngine;
 
 namespace Assets.TK2DEasyBinding.Bindings
@@ -25,7 +26,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 
         public override void Set(object value)
         {
-            while (transform.childCount > 0) DestroyImmediate(transform.GetChild(0).gameObject);
+            transform.DestroyChildrenImmediate();
             ResetScrollableArea();
 
             var index = 0;
