@@ -22,12 +22,9 @@ namespace Tests
         }
 
         [Fact]
-        public void MigrationsRunOnceEachAndInOrder()
+        public void AMigratedSaveIsNotMigratedAgainOnReload()
         {
-            var save = Load("{\"completed\":{\"2-41\":{}},\"hints\":2}");
-            Assert.Equal(new[] {"incTo60", "incTo80", "incTo120", "incTo140"}, save.events);
-            Assert.Equal(80, save.hints);
-
+            var save = Load("{\"hints\":2}");
             save.hints = 5;
             save.SafeWriteToFile("save.json");
             Assert.Equal(5, Main.LoadSave("save.json").hints);

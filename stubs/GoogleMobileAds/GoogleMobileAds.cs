@@ -42,8 +42,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type;
-        public double Amount;
     }
 
     public class RewardBasedVideoAd
@@ -66,7 +64,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             Debug.Log("[ads] rewarded video watched");
-            OnAdRewarded?.Invoke(this, new Reward {Type = "video", Amount = 1});
+            OnAdRewarded?.Invoke(this, new Reward());
         }
     }
 }

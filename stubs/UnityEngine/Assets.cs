@@ -69,10 +69,8 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public float volume = 1;
-
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) =>
-            Debug.Log("[sound] " + clip.name + " at " + (volume * volumeScale).ToString("0.##"));
+            Debug.Log("[sound] " + clip.name + " at " + volumeScale.ToString("0.##"));
     }
 
     public enum TextureFormat

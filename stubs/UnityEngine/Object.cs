@@ -127,7 +127,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
@@ -155,10 +154,6 @@ namespace UnityEngine
         private readonly List<Component> components = new List<Component>();
         private bool active = true;
         internal bool inScene;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -194,8 +189,6 @@ namespace UnityEngine
         internal IEnumerable<Component> Components => components;
 
         public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
-
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {

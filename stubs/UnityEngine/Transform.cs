@@ -1,13 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine): the transform tree. Positions are 2D affine (turns
 // about z only, which is all the game turns) plus depth; world rotation adds up the local turns and
 // lossyScale multiplies the local scales, as Unity reports them. Not the engine itself.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         private readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
@@ -27,8 +26,6 @@ namespace UnityEngine
         public int childCount => Children.Count();
 
         public Transform GetChild(int index) => Children.ElementAt(index);
-
-        public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
 
         /// <summary>Keeps the world position, as Unity's SetParent does by default.</summary>
         public void SetParent(Transform newParent) => SetParent(newParent, true);
@@ -82,7 +79,6 @@ namespace UnityEngine
                 var z = localEulerAngles.z + (parentTransform == null ? 0 : parentTransform.eulerAngles.z);
                 return new Vector3(0, 0, Normalize(z));
             }
-            set { localEulerAngles = new Vector3(0, 0, Normalize(value.z - (parentTransform == null ? 0 : parentTransform.eulerAngles.z))); }
         }
 
         public Vector3 lossyScale

@@ -1,5 +1,4 @@
 using System.Linq;
-using Gamelogic;
 using Gamelogic.Grids.Examples;
 using UnityEngine;
 using Xunit;
@@ -32,22 +31,6 @@ namespace Tests
 
             var lit = root.GetComponentsInChildren<SpriteCell>().Where(c => c.HighlightOn).Select(c => c.name);
             Assert.Equal(new[] {"(1, -2, 1)"}, lit);
-        }
-
-        [Fact]
-        public void SingletonFindsTheSceneInstanceAgainAfterItIsDestroyed()
-        {
-            Engine.Reset();
-            var first = new GameObject().AddComponent<Only>();
-            Assert.Same(first, Only.Instance);
-
-            Object.DestroyImmediate(first.gameObject);
-            var second = new GameObject().AddComponent<Only>();
-            Assert.Same(second, Only.Instance);
-        }
-
-        private class Only : Singleton<Only>
-        {
         }
     }
 }

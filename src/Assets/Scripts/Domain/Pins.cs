@@ -30,7 +30,7 @@ namespace Assets.Scripts.Domain
         }
 
         private static string SpriteOf(Dictionary<string, string> spriteKeys, string sideLetter, string pin) =>
-            spriteKeys != null && spriteKeys.TryGetValue(sideLetter + pin, out var key) ? key : null;
+            spriteKeys != null && spriteKeys.ContainsKey(sideLetter + pin) ? spriteKeys[sideLetter + pin] : null;
 
         /// <summary>True when the two sides meet: each pin faces a pin of the other side.</summary>
         public bool IsEqualTo(PinSide other) => Pin1 == other.Pin2 && Pin2 == other.Pin1 && PinM == other.PinM;

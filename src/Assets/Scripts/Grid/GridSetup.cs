@@ -347,8 +347,7 @@ namespace Assets.Scripts.Grid
                 if (!possibleRotations.ContainsKey(rotationKey))
                 {
                     // This stores the AvailableRotations instance itself, and later removals
-                    // mutate it. If a derived property returns a shared list, the removals leak
-                    // across keys and runs.
+                    // mutate it, so each derived property returns a new list.
                     possibleRotations.Add(rotationKey, AvailableRotations);
                 }
 

@@ -27,7 +27,7 @@ namespace Assets.TK2DEasyBinding.Core
                     foreach (var binding in root.GetComponentsInChildren<tk2dBinding>(true))
                     {
                         binding.Init();
-                        if (bindings.TryGetValue(binding.Path, out var first)) first.Add(binding);
+                        if (bindings.ContainsKey(binding.Path)) bindings[binding.Path].Add(binding);
                         else bindings.Add(binding.Path, binding);
                     }
                 }
@@ -38,7 +38,8 @@ namespace Assets.TK2DEasyBinding.Core
         /// <summary>"Class.Member" of the member that the expression reads.</summary>
         public static string PathOf(Expression<Func<object>> expression)
         {
-            var body = expression.Body is UnaryExpression unary ? unary.Operand : expression.Body;
+            var unary = expression.Body as UnaryExpression;
+            var body = unary != null ? unary.Operand : expression.Body;
             var member = ((MemberExpression) body).Member;
             return member.DeclaringType.Name + "." + member.Name;
         }
