@@ -250,12 +250,11 @@ namespace Player
 
         private static tk2dVisibilityBinding Visibility(GameObject go, string path) => Bind<tk2dVisibilityBinding>(go, path);
 
+        /// <summary>A Unity UI button, as the screens' buttons are.</summary>
         private static GameObject Button(GameObject parent, string name, string path, string label)
         {
-            var go = Child(name, parent);
-            go.AddComponent<tk2dUIItem>();
-            Bind<tk2dOnClickBinding>(go, path);
-            if (label != null) go.AddComponent<tk2dTextMesh>().text = label;
+            var go = UiButton(parent, name, path);
+            if (label != null) go.AddComponent<Text>().text = label;
             return go;
         }
 
@@ -267,11 +266,12 @@ namespace Player
             return go;
         }
 
-        private static void UiButton(GameObject parent, string name, string path)
+        private static GameObject UiButton(GameObject parent, string name, string path)
         {
             var go = Child(name, parent);
             go.AddComponent<Button>();
             Bind<UnityUIOnClickBinding>(go, path);
+            return go;
         }
 
         private static void List(GameObject parent, string name, string path, GameObject prefab)

@@ -47,7 +47,10 @@ namespace Player
             return o;
         }
 
-        /// <summary>A game run is on a player platform; the editor platform comes with the Editor scene.</summary>
+        /// <summary>
+        /// A game run is on a player platform, or with "editor" runs as in the Unity editor on this
+        /// machine; the Editor scene always runs on the Windows editor platform.
+        /// </summary>
         private static RuntimePlatform ParsePlatform(string name)
         {
             switch (name.ToLowerInvariant())
@@ -57,7 +60,8 @@ namespace Player
                 case "iphone": return RuntimePlatform.IPhonePlayer;
                 case "webplayer": return RuntimePlatform.WindowsWebPlayer;
                 case "other": return RuntimePlatform.LinuxPlayer;
-                default: throw new ArgumentException("--platform is android, webgl, iphone, webplayer or other");
+                case "editor": return RuntimePlatform.LinuxEditor;
+                default: throw new ArgumentException("--platform is android, webgl, iphone, webplayer, editor or other");
             }
         }
     }
@@ -77,7 +81,7 @@ namespace Player
             this.output = output ?? Console.Out;
             var editor = options.Scene == "Editor";
             Engine.Reset();
-            Application.isEditor = editor;
+            Application.isEditor = editor || options.Platform == RuntimePlatform.LinuxEditor;
             Application.loadedLevelName = options.Scene;
             Application.platform = editor ? RuntimePlatform.WindowsEditor : options.Platform;
             Application.systemLanguage = options.Language;
@@ -177,11 +181,7 @@ namespace Player
             if (targets.Count == 0)
                 targets = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.transform.parent.name + "/" + b.name == path).Select(b => b.gameObject).ToList();
             if (targets.Count == 0) output.WriteLine("nothing shown to click at " + path);
-            foreach (var target in targets)
-            {
-                target.GetComponent<tk2dUIItem>()?.Click();
-                target.GetComponent<Button>()?.Click();
-            }
+            foreach (var target in targets) target.GetComponent<Button>()?.Click();
         }
 
         /// <summary>Clicks the n-th item, from 1, of the shown list bound to the path.</summary>

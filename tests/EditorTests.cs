@@ -83,14 +83,17 @@ namespace Tests
         {
             using (var game = new Game(scene: "Editor"))
             {
-                var cell = Game.Main.gridSetup.GetCells()[0];
-                var parts = game.Do("dblclick 0,0", "screen").Split("parts:")[1];
-                Assert.Contains(" " + cell.Shape + " ", parts);
-                Assert.True(parts.Split('\n').Length - 2 < Game.Main.Parts.dictionary.Count);
-                var other = parts.Split('\n').Skip(1).Select(line => line.Trim()).First(line => !line.Contains(" " + cell.Shape + " "));
-                game.Do("tap " + Game.Plain(other.Substring(0, other.IndexOf(')') + 1)));
-                Assert.Equal(other.Split(' ')[2], cell.Shape);
-                Assert.Contains("board:", game.Screen());
+                var first = Game.Main.gridSetup.GetCells()[0].Shape;
+                foreach (var cell in Game.Main.gridSetup.GetCells().Take(3))
+                {
+                    var parts = game.Do("dblclick " + Game.Plain(cell.name), "screen").Split("parts:")[1].Split('\n').Skip(1).Select(line => line.Trim()).Where(line => line != "").ToList();
+                    Assert.True(parts.Count < Game.Main.Parts.dictionary.Count);
+                    var other = parts.FirstOrDefault(line => !line.Contains(" " + cell.Shape + " ")) ?? parts[0];
+                    game.Do("tap " + Game.Plain(other.Substring(0, other.IndexOf(')') + 1)));
+                    Assert.Equal(other.Split(' ')[2], cell.Shape);
+                    Assert.Contains("board:", game.Screen());
+                }
+                Assert.NotEqual(first, Game.Main.gridSetup.GetCells()[0].Shape);
             }
         }
 
@@ -135,14 +138,23 @@ namespace Tests
                 Assert.Null(Pack(game, 1).levels[28].puzzleCellsIndexes);
                 Assert.Contains("You can't save puzzle in Editor", game.Do("menu SaveAsPuzzle"));
             }
-            using (var game = new Game(data: data))
+            using (var game = new Game(data: data, platform: "editor"))
             {
                 game.OpenLevel(1, 31);
                 Assert.Equal(Mode.Fixed, Game.Main.gridSetup.GetCells()[0].Mode);
-                Assert.Contains("WIN", game.Solve());
-                Assert.Contains("Saved puzzle as 31", game.Do("menu SaveAsPuzzle"));
+                var cells = Game.Main.gridSetup.GetCells();
+                var shuffled = Pack(game, 1).levels[30].puzzleCellsIndexes;
+                Assert.Contains("Saved puzzle as 31", game.Do("drag " + Game.Plain(cells[1].name) + " " + Game.Plain(cells[2].name), "menu SaveAsPuzzle"));
+                var order = Game.Main.gridSetup.GetPuzzleCellIndexes(Game.Main.jsonLevel);
+                Assert.NotEqual(shuffled, order);
+                Assert.Equal(order, Pack(game, 1).levels[30].puzzleCellsIndexes);
+                Assert.Equal(order, JObject.Parse(File.ReadAllText(Path.Combine(data, "save", "levels-1.json")))["levels"][30]["puzzleCellsIndexes"].Select(i => (int) i));
+                game.Solve();
+                Assert.Contains("WIN", game.Log);
                 game.Do("menu LoadPuzzle");
-                Assert.Equal(Game.Main.jsonLevel.puzzleCellsIndexes.Select(i => Game.Main.jsonLevel.cells[i].shape), Game.Main.gridSetup.GetCells().Select(c => c.Shape));
+                Assert.Equal(order.Select(i => Game.Main.jsonLevel.cells[i].shape), Game.Main.gridSetup.GetCells().Select(c => c.Shape));
+                game.Do("click WinView.Next", "click BoardView.Shop", "item ShopView.Lots 1");
+                Assert.Equal(3, game.Save.hints);
             }
         }
     }

@@ -203,12 +203,14 @@ namespace Tests
         {
             using (var game = new Game(language: "Russian"))
             {
-                game.OpenLevel(1, 1);
+                Assert.Equal(2, game.OpenLevel(1, 1).Split("[sound] click").Length - 1);
                 game.Solve();
                 Assert.Contains("[sound] MAGIC_SPELL_Flyby_Whoosh_Airy_Pad_stereo at 0.7", game.Log);
                 Assert.Contains("[sound] wood_click at 1", game.Log);
                 Assert.Equal("Russian", I2.Loc.LocalizationManager.CurrentLanguage);
-                Assert.Contains("подсказок", game.Do("click WinView.Next", "click BoardView.Shop", "screen"));
+                var shop = game.Do("click WinView.Next", "click BoardView.Shop", "screen");
+                Assert.Contains("подсказок", shop);
+                Assert.Equal(2, shop.Split("[sound] click").Length - 1);
             }
             using (var game = new Game(language: "German"))
             {

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): the scene and its frame loop, which Unity runs and
 // this project's host (player/) drives. Awake when a component joins an active object, Start before
-// its first Update, Update each frame, Invoke after its delay, coroutines (null, WaitForEndOfFrame,
-// a WWW or another coroutine) and Destroy at the end of the frame. The messages are called by name,
-// private ones too, as Unity does; an exception in one is logged and the frame goes on.
+// its first Update, Update each frame (from the next one for what an Update enables), Invoke after
+// its delay, coroutines (null, WaitForEndOfFrame, a WWW or another coroutine) and Destroy at the end
+// of the frame. The messages are called by name, private ones too, as Unity does; an exception in
+// one is logged and the frame goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -104,7 +105,8 @@ namespace UnityEngine
                 b.started = true;
                 Call(b, "Start");
             }
-            foreach (var b in live.Where(b => b.started && !b.destroyed && b.isActiveAndEnabled)) Call(b, "Update");
+            var updating = live.Where(b => b.started && b.isActiveAndEnabled).ToList();
+            foreach (var b in updating.Where(b => !b.destroyed && b.isActiveAndEnabled)) Call(b, "Update");
 
             foreach (var inv in invokes.Where(i => i.time <= Time.time).ToList())
             {
