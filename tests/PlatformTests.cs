@@ -109,7 +109,8 @@ namespace Tests
                 Assert.Equal("Russian", I2.Loc.LocalizationManager.CurrentLanguage);
                 game.OpenLevel(1, 1);
                 game.Solve();
-                Assert.Equal(2, (int) Stored(data)["version"]);
+                Assert.Equal(3, (int) Stored(data)["version"]);
+                Assert.Equal(JTokenType.Null, JObject.Parse((string) Stored(data)["json"])["lastLevelPlayedCellIndexes"].Type);
                 game.Do("click WinView.Next", "click BoardView.Share");
                 Assert.Single(Directory.GetFiles(Path.Combine(data, "server", "files")));
                 Assert.Contains("[page] Unity_MakePost http://127.0.0.1:", game.Log);
@@ -120,14 +121,15 @@ namespace Tests
             using (var game = new Game(platform: "webgl", data: data))
             {
                 Assert.True(game.Save.completed.ContainsKey("1-1"));
+                Assert.DoesNotContain("WIN", game.Do("click TitleView.Play", "click PacksView.Pack1", "item LevelsView.Levels 1", "key Escape", "key Escape"));
                 WebPage.PayInTests();
-                Assert.Contains("ShopView.HintsNumber: 13", game.Do("click TitleView.Play", "click LevelsView.OpenShopView", "item ShopView.Lots 1", "screen"));
+                Assert.Contains("ShopView.HintsNumber: 13", game.Do("click LevelsView.OpenShopView", "item ShopView.Lots 1", "screen"));
                 Assert.Equal(13, game.Save.hints);
                 var stored = Stored(data);
                 stored["version"] = 100;
                 File.WriteAllText(Path.Combine(data, "server", "player1.json"), stored.ToString());
                 game.Do("click ShopView.Free");
-                Assert.Contains("error: version 4 is not newer than 100", game.Log);
+                Assert.Contains("error: version 5 is not newer than 100", game.Log);
             }
         }
 

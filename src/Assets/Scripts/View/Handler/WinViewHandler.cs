@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Assets.Scripts.Controllers.Platform;
 
 namespace Assets.Scripts.View.Handler
 {
@@ -16,7 +15,7 @@ namespace Assets.Scripts.View.Handler
 
             save.lastLevelPlayedCellIndexes = null;
             save.lastLevelFixedCellIndexes = null;
-            Platf.Inst.SaveOnExchangeCells();
+            save.Commit();
         }
 
         /// <summary>Past the pack's end there is no next board, and the win screen stays.</summary>
