@@ -103,11 +103,18 @@ namespace Tests
             using (var game = new Game(scene: "Editor"))
             {
                 UnityEngine.Random.InitState(3);
-                game.Do("combo GridShapeComboBox Triangle", "dropdown GridFormDropdown Hexagon");
-                for (var i = 0; i < 20 && Game.Main.gridSetup.GetCells().Any(c => !c.IsConnected || c.Shape == "None"); i++)
-                    game.Do("click EditorPanelView.Generate", "click EditorPanelView.Paint", "tap 0,0,0", "tap 0,0,0");
+                game.Do("combo GridShapeComboBox Triangle", "dropdown GridFormDropdown Hexagon", "dropdown SideDropdown 2");
                 var cells = Game.Main.gridSetup.GetCells();
-                Assert.All(cells, c => Assert.True(c.IsConnected && c.Colors.Count == c.PuzzlePart.partSprites.Count));
+                var forks = 0;
+                for (var i = 0; i < 10; i++)
+                {
+                    // Triangle pins meet only in one colour, so Paint must carry a colour through all of a fork.
+                    if (game.Do("click EditorPanelView.Generate").Contains("FAILED")) continue;
+                    game.Do("click EditorPanelView.Paint", "tap 0,0,0");
+                    Assert.All(cells, c => Assert.True(c.IsConnected && c.Colors.Count == c.PuzzlePart.partSprites.Count));
+                    forks += cells.Count(c => c.Shape == "Fork");
+                }
+                Assert.True(forks > 0);
 
                 game.Do("dblclick 0,0,0", "dropdown Color1Dropdown Yellow", "dropdown Color2Dropdown Yellow", "click EditorPanelView.ApplyColor");
                 Assert.Equal(ShapeColor.Yellow, cells[cells.FindIndex(c => c.name == "(0, 0, 0)")].Colors.Values.First());
