@@ -119,6 +119,19 @@ namespace Tests
                 game.Do("dblclick 0,0,0", "dropdown Color1Dropdown Yellow", "dropdown Color2Dropdown Yellow", "click EditorPanelView.ApplyColor");
                 Assert.Equal(ShapeColor.Yellow, cells[cells.FindIndex(c => c.name == "(0, 0, 0)")].Colors.Values.First());
                 Assert.Contains("board:", game.Screen());
+
+                game.Do("combo GridShapeComboBox Hexagon", "dropdown SideDropdown 1");
+                foreach (var (board, count) in new[] {("combo SizeComboBox 5x5", 25), ("dropdown SideDropdown 3", 19)})
+                {
+                    game.Do(board);
+                    Assert.Equal(count, Game.Main.gridSetup.GetCells().Count);
+                    for (var seed = 0; seed < 10; seed++)
+                    {
+                        UnityEngine.Random.InitState(seed);
+                        Assert.DoesNotContain("FAILED", game.Do("click EditorPanelView.Generate", "tap 0,0"));
+                        Assert.All(Game.Main.gridSetup.GetCells(), c => Assert.True(c.IsConnected));
+                    }
+                }
             }
         }
 
