@@ -142,6 +142,7 @@ namespace Tests
             using (var game = new Game(scene: "Editor"))
             {
                 data = game.Data;
+                UnityEngine.Random.InitState(1);
                 game.Do("tap 0,0", "key F", "tap 0,0", "combo SaveComboBox As new", "click EditorPanelView.SaveNew");
                 var level = Pack(game, 1).levels[30];
                 Assert.Equal(Mode.Fixed, level.cells[0].mode);
