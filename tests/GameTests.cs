@@ -44,6 +44,17 @@ namespace Tests
                 Assert.Contains("[LevelsView]", game.Do("click PacksView.Pack3", "screen"));
                 Assert.Equal(3, Game.Main.loadPack);
             }
+            // On WebGL the packs' own layout is shown, and its pack 3 lock is the one that fades.
+            var data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(data, "server"));
+            File.WriteAllText(Path.Combine(data, "server", "player1.json"), new JObject {["version"] = 1, ["json"] = save}.ToString());
+            using (var game = new Game(platform: "webgl", data: data))
+            {
+                game.Do("click TitleView.Play");
+                var lockImage = UnityEngine.GameObject.Find("tk2dRoot/UI/PacksView/WebGLVersion/Button3/Lock").GetComponent<UnityEngine.UI.Image>();
+                game.Do("click PacksView.Pack3");
+                Assert.Equal(0, lockImage.color.a);
+            }
         }
 
         [Fact]

@@ -131,6 +131,13 @@ namespace Tests
                 game.Do("click ShopView.Free");
                 Assert.Contains("error: version 5 is not newer than 100", game.Log);
             }
+            // A reply with an error and no save in it is a new player's too.
+            File.WriteAllText(Path.Combine(data, "server", "player1.json"), "{\"version\":0,\"error\":\"no save\"}");
+            using (var game = new Game(platform: "webgl", data: data))
+            {
+                Assert.Empty(game.Save.completed);
+                Assert.Equal(1, (int) Stored(data)["version"]);
+            }
         }
 
         private static JObject Stored(string data) => JObject.Parse(File.ReadAllText(Path.Combine(data, "server", "player1.json")));

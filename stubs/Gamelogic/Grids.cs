@@ -29,7 +29,7 @@ namespace Gamelogic.Grids
     }
 
     /// <summary>
-    /// Cells in a width x height array. A stored point q has the slot ArrayPointFromPoint(q)
+    /// Cells in a width x height array. A stored point q has the slot ArrayPointFromPoint(q.X, q.Y)
     /// and is in the grid when that slot is in the array and contains(q) holds; the grid shows q
     /// as PointTransform(q). Enumeration walks the array by rows (y, then x).
     /// </summary>
@@ -76,7 +76,7 @@ namespace Gamelogic.Grids
         public bool Contains(TPoint point)
         {
             var stored = InversePointTransform(point);
-            var slot = ArrayPointFromPoint(stored);
+            var slot = ArrayPointFromPoint(stored.X, stored.Y);
             return slot.X >= 0 && slot.X < width && slot.Y >= 0 && slot.Y < height && contains(stored);
         }
 
@@ -87,7 +87,7 @@ namespace Gamelogic.Grids
                 throw new ArgumentOutOfRangeException(nameof(point), point + " is not in the grid");
             }
             var stored = InversePointTransform(point);
-            return ArrayPointFromPoint(stored);
+            return ArrayPointFromPoint(stored.X, stored.Y);
         }
 
         public IEnumerator<TPoint> GetEnumerator()

@@ -99,14 +99,15 @@ namespace Assets.Scripts
 
         public void OnMouseUp()
         {
+            // Runs before the skip and go checks, so the framerate is lowered even when no drag
+            // started.
+            S.SetLowFramerate();
+
             if (skipMouseUp)
             {
                 skipMouseUp = false;
                 return;
             }
-
-            // Runs before the go check, so the framerate is lowered even when no drag started.
-            S.SetLowFramerate();
 
             if (go == null) return;
 

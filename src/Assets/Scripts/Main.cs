@@ -1101,10 +1101,10 @@ namespace Assets.Scripts
         {
             get
             {
-                // In the editor the rect is shifted 200 units right to leave room for the editor
-                // bar.
+                // In the editor the rect starts 200 units right, and is as much narrower, to leave
+                // room for the editor bar.
                 var editorBarOffset = IsEditorMode ? 200 : 0;
-                return new Rect(editorBarOffset, 0, tk2dCamera.Instance.nativeResolutionWidth + editorBarOffset, tk2dCamera.Instance.nativeResolutionHeight);
+                return new Rect(editorBarOffset, 0, tk2dCamera.Instance.nativeResolutionWidth - editorBarOffset, tk2dCamera.Instance.nativeResolutionHeight);
             }
         }
 

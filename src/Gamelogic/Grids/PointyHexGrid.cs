@@ -52,7 +52,7 @@ namespace Gamelogic.Grids
 
 		protected override PointyHexPoint PointFromArrayPoint(int aX, int aY) => GridPointFromArrayPoint(new ArrayPoint(aX, aY));
 
-		protected override ArrayPoint ArrayPointFromPoint(int hX, int hY) => ArrayPointFromPoint(new PointyHexPoint(hY, hX));
+		protected override ArrayPoint ArrayPointFromPoint(int hX, int hY) => ArrayPointFromPoint(new PointyHexPoint(hX, hY));
 
 		protected override ArrayPoint ArrayPointFromPoint(PointyHexPoint hexPoint) => ArrayPointFromGridPoint(hexPoint);
 

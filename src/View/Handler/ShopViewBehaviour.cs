@@ -12,10 +12,15 @@ namespace View.Handler
 
         private void Start()
         {
-            // The reward handler is subscribed once, when this object starts.
+            // The reward handler is subscribed when this object starts and removed when it is destroyed.
             RewardBasedVideoAd rewardBasedVideo = RewardBasedVideoAd.Instance;
             // Called when the user should be rewarded for watching a video.
             rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
+        }
+
+        private void OnDestroy()
+        {
+            RewardBasedVideoAd.Instance.OnAdRewarded -= HandleRewardBasedVideoRewarded;
         }
 
         void HandleRewardBasedVideoRewarded(object sender, Reward e)

@@ -232,8 +232,13 @@ namespace Assets.Scripts.Grid
                 
                 var rotationKey = RotationKey(randomPartPair, point);
                 
-                // The key is always present here, because any part that survived filtering got an
-                // entry.
+                // A point with no border side and no placed neighbour went through no filter, so
+                // its parts get every rotation here.
+                if (!possibleRotations.ContainsKey(rotationKey))
+                {
+                    possibleRotations.Add(rotationKey, AvailableRotations);
+                }
+
                 Debug.Log("key: " + rotationKey + " rotations: " + possibleRotations[rotationKey].ListToString());
                 
                 var rotation = possibleRotations[rotationKey]

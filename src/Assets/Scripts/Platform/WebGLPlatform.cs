@@ -42,12 +42,12 @@ namespace Assets.Scripts.Platform
         }
 
         /// <summary>
-        /// An empty server reply means a new player: a fresh save is created and sent to the
-        /// server.
+        /// An empty server reply, or one with no save in it, means a new player: a fresh save is
+        /// created and sent to the server.
         /// </summary>
         private void OnGetSave(Controllers.Test.JSONResponse response)
         {
-            if (response == null)
+            if (response == null || string.IsNullOrEmpty(response.json))
             {
                 Debug.Log ("No save on server");
                 CreateNewSave();

@@ -26,7 +26,7 @@ namespace Assets.Scripts.Utils {
 			if (days == 0)
 				res += daysRest == 0 && minutes == 0 || daysRest>0 && minutes == 0 ? string.Empty : minutes + LocalizationManager.GetTranslation("m") + " ";
 
-			if (daysRest <= 0 && minutes <=3)
+			if (hours <= 0 && minutes <=3)
 				res += toMinute + LocalizationManager.GetTranslation("s");
 			
 			return res;

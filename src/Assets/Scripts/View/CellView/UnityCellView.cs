@@ -287,9 +287,9 @@ namespace Assets.Scripts.View.CellView
 
         public static int Angle(tk2dSprite sprite)
         {
-            // eulerAngles.z is in 0..360, so this gives 0..359; values below 10 count as 0 to
-            // absorb float drift, e.g. 4.7 gives 0.
-            int angle = (int)sprite.transform.eulerAngles.z;
+            // eulerAngles.z is in 0..360 and is rounded, so 89.99 gives 90; values below 10 count
+            // as 0 to absorb float drift, e.g. 4.7 gives 0.
+            int angle = (int)Mathf.Round(sprite.transform.eulerAngles.z);
             angle = Mathf.Abs(angle) < 10 ? 0 : angle;
 
             return angle;
