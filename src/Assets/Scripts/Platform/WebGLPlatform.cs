@@ -63,11 +63,11 @@ namespace Assets.Scripts.Platform
 
         /// <summary>
         /// Refreshes the save after a purchase so the hint count reflects server-side changes; with
-        /// no reply, the local save stays as it is.
+        /// no reply, or one with no save in it, the local save stays as it is.
         /// </summary>
         private void OnGetSave_OnPurchase(Controllers.Test.JSONResponse response)
         {
-            if (response == null)
+            if (response == null || string.IsNullOrEmpty(response.json))
             {
                 Debug.LogError("No save on server");
                 return;
