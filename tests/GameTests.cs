@@ -45,7 +45,7 @@ namespace Tests
                 Assert.Equal(3, Game.Main.loadPack);
             }
             // On WebGL the packs' own layout is shown, and its pack 3 lock is the one that fades.
-            var data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+            var data = Game.NewFolder();
             Directory.CreateDirectory(Path.Combine(data, "server"));
             File.WriteAllText(Path.Combine(data, "server", "player1.json"), new JObject {["version"] = 1, ["json"] = save}.ToString());
             using (var game = new Game(platform: "webgl", data: data))

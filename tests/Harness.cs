@@ -24,7 +24,7 @@ namespace Tests
 
         public Game(string scene = "Main", string platform = "other", string language = "English", string data = null, string save = null, int pack = 1)
         {
-            Data = data ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Data = data ?? NewFolder();
             Assets = Path.Combine(Data, "Assets");
             if (!Directory.Exists(Assets)) CopyFolder(Path.Combine(Repo, "src", "Assets", "Resources"), Path.Combine(Assets, "Resources"));
             if (save != null)
@@ -39,6 +39,9 @@ namespace Tests
                 "--scene", scene, "--platform", platform, "--lang", language, "--data", Data, "--assets", Assets, "--pack", pack.ToString(),
             }));
         }
+
+        /// <summary>A new folder's path under the temp folder, for one test's files.</summary>
+        public static string NewFolder() => Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
         public string Data { get; }
         public string Assets { get; }

@@ -102,7 +102,7 @@ namespace Tests
         [Fact]
         public void ProtobufTestRoundTripsAPersonAndReadsAPack()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            var folder = Game.NewFolder();
             Directory.CreateDirectory(folder);
             File.Copy(Path.Combine(Game.Repo, "src", "Assets", "Resources", "levels-1.json.bin.bytes"), Path.Combine(folder, "levels-1.json"));
             var log = new StringWriter();

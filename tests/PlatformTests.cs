@@ -78,7 +78,7 @@ namespace Tests
             var cloud = "{\"isCloudSaveEnabled\":true,\"hints\":7,\"completed\":{" + Game.Completed(1, 2) + "}}";
             foreach (var useCloud in new[] {true, false})
             {
-                var data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+                var data = Game.NewFolder();
                 Directory.CreateDirectory(Path.Combine(data, "cloud"));
                 File.WriteAllText(Path.Combine(data, "cloud", "save.json"), cloud);
                 using (var game = new Game(platform: "android", data: data, save: local))

@@ -15,7 +15,7 @@ namespace Tests
     {
         private static Save Load(string json)
         {
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = Game.NewFolder();
             Directory.CreateDirectory(Application.persistentDataPath);
             if (json != null) File.WriteAllText(Path.Combine(Application.persistentDataPath, "save.json"), json);
             return Main.LoadSave("save.json");

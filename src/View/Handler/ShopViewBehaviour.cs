@@ -12,7 +12,8 @@ namespace View.Handler
 
         private void Start()
         {
-            // The reward handler is subscribed when this object starts and removed when it is destroyed.
+            // The reward handler is subscribed when this object starts and removed when it is
+            // destroyed.
             RewardBasedVideoAd rewardBasedVideo = RewardBasedVideoAd.Instance;
             // Called when the user should be rewarded for watching a video.
             rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
