@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 12 to 17: the level editor, in the Editor scene.</summary>
+    /// <summary>The level editor, in the Editor scene.</summary>
     public class EditorTests
     {
         private static string Board(Game game) => game.Screen().Split("board:")[1];

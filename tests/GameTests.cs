@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 1 to 8 and 11 on the default platform, played through the Main scene.</summary>
+    /// <summary>The game on the default platform, played through the Main scene.</summary>
     public class GameTests
     {
         [Fact]

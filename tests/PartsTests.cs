@@ -19,7 +19,7 @@ namespace Tests
         public static object Text, Fixed, Color, SpriteColor, Shown, Hidden, Collider, Click, Down, Release, Bar, Scale, Drag, List, UiClick;
     }
 
-    /// <summary>Job 18 (every binding set by its path) and job 20 (the small scripts).</summary>
+    /// <summary>Every binding set by its path, and the small scripts.</summary>
     [Collection("Engine")]
     public class PartsTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 7 (the purchase paths), 9 (cloud save) and 10 (WebGL).</summary>
+    /// <summary>The purchase paths, cloud save and WebGL.</summary>
     public class PlatformTests
     {
         [Fact]

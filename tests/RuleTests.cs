@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The rules the jobs rest on: the save, its migrations, the free lot's wait and the pins.</summary>
+    /// <summary>The rules the game rests on: the save, its migrations, the free lot's wait and the pins.</summary>
     public class RuleTests
     {
         private static Save Load(string json)
