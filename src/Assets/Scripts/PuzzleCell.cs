@@ -208,7 +208,7 @@ namespace Assets.Scripts
         /// Redraws everything after SetValues wrote the fields directly, bypassing the setters that
         /// each redraw one aspect.
         /// </summary>
-        private void __UpdatePresentation()
+        private void UpdatePresentation()
         {
             View.UpdateHighlight(this);
             View.UpdateShape(this);
@@ -346,17 +346,17 @@ namespace Assets.Scripts
         /// because UpdatePins reads it. The colours dictionary is shared with the caller, not
         /// copied.
         /// </summary>
-        public void SetValues(string tmpSide, string tmpShape, bool tmpFlag, JsonCell tmpPuzzle, string tmpBg,
+        public void SetValues(string tmpSide, string tmpShape, bool tmpIsMirrored, JsonCell tmpJsonCell, string tmpBg,
             Dictionary<string, ShapeColor> tmpColors)
         {
             side = tmpSide;
-            isMirrored = tmpFlag;
-            jsonCell = tmpPuzzle;
+            isMirrored = tmpIsMirrored;
+            jsonCell = tmpJsonCell;
             bg = tmpBg;
             colors = tmpColors;
             shape = tmpShape;
             UpdatePins();
-            __UpdatePresentation();
+            UpdatePresentation();
         }
 
         public Dictionary<string, ShapeColor> Colors
@@ -443,8 +443,7 @@ namespace Assets.Scripts
         private string GetUniKey(int direction, string keyPostfix)
         {
             int number = side == "Right" ? 0 : (side == "Down" ? 2 : 1);
-            string text = sidesLetters[(direction + number) % 3] + keyPostfix;
-            return text;
+            return sidesLetters[(direction + number) % 3] + keyPostfix;
         }
 
 
