@@ -11,32 +11,30 @@ namespace Assets.Scripts.View.CellView
         /// </summary>
         public override void ApplySideRotation(string sideStr, bool isMirrored)
         {
-            var transform = gameObject.transform;
-
-            var go = transform.Find("ShapeParts");
+            var shapeParts = gameObject.transform.Find("ShapeParts");
 
             switch ((FlatHexSide) Enum.Parse(typeof (FlatHexSide), sideStr))
             {
                 case FlatHexSide.Right:
-                    go.SetLocalRotationZ(0);
+                    shapeParts.SetLocalRotationZ(0);
                     break;                
                 case FlatHexSide.Down:
-                    go.SetLocalRotationZ(-60);
+                    shapeParts.SetLocalRotationZ(-60);
                     break;
                 case FlatHexSide.Left:
-                    go.SetLocalRotationZ(-120);
+                    shapeParts.SetLocalRotationZ(-120);
                     break;
                 case FlatHexSide.Up:
-                    go.SetLocalRotationZ(-180);
+                    shapeParts.SetLocalRotationZ(-180);
                     break;
                 case FlatHexSide.H:
-                    go.SetLocalRotationZ(-240);
+                    shapeParts.SetLocalRotationZ(-240);
                     break;
                 case FlatHexSide.X:
-                    go.SetLocalRotationZ(-300);
+                    shapeParts.SetLocalRotationZ(-300);
                     break;
             }
-            go.SetScaleX(isMirrored ? -1 : 1);
+            shapeParts.SetScaleX(isMirrored ? -1 : 1);
         }
 
         /// <summary>

@@ -15,9 +15,7 @@ namespace Assets.Scripts.View.CellView
 
         public override void ApplySideRotation(string sideStr, bool isMirrored)
         {
-            var transform = gameObject.transform;
-
-            var go = transform.Find("ShapeParts");
+            var shapeParts = gameObject.transform.Find("ShapeParts");
                         
             var side = (FlatTriSide) System.Enum.Parse(typeof (FlatTriSide), sideStr);
 
@@ -30,13 +28,13 @@ namespace Assets.Scripts.View.CellView
                 switch (side)
                 {
                     case FlatTriSide.Right:
-                        go.SetLocalRotationZ(0);
+                        shapeParts.SetLocalRotationZ(0);
                         break;
                     case FlatTriSide.Down:
-                        go.SetLocalRotationZ(240);
+                        shapeParts.SetLocalRotationZ(240);
                         break;
                     case FlatTriSide.Left:
-                        go.SetLocalRotationZ(120);
+                        shapeParts.SetLocalRotationZ(120);
                         break;                    
                 }
             }
@@ -45,13 +43,13 @@ namespace Assets.Scripts.View.CellView
                 switch (side)
                 {
                     case FlatTriSide.Right:
-                        go.SetLocalRotationZ(180);
+                        shapeParts.SetLocalRotationZ(180);
                         break;
                     case FlatTriSide.Down:
-                        go.SetLocalRotationZ(60);
+                        shapeParts.SetLocalRotationZ(60);
                         break;
                     case FlatTriSide.Left:
-                        go.SetLocalRotationZ(300);
+                        shapeParts.SetLocalRotationZ(300);
                         break;                    
                 }
             }
@@ -81,9 +79,7 @@ namespace Assets.Scripts.View.CellView
                     continue;
                 
                         
-                var sprite = cell.Sprites[pin];
-                                
-                MakeItShine(cell, pin, sprite);
+                MakeItShine(cell, pin, cell.Sprites[pin]);
             }
 
             // with curved sides
@@ -96,9 +92,7 @@ namespace Assets.Scripts.View.CellView
                     continue;
 
 
-                var sprite = curve.Value;
-                string spriteName = curve.Key;
-                MakeItShine(cell, spriteName, sprite);
+                MakeItShine(cell, curve.Key, curve.Value);
             }
         }
 
@@ -143,7 +137,7 @@ namespace Assets.Scripts.View.CellView
                 string pinName = cell.Sprites.Keys.First(s1 => cell.Sprites[s1].Equals(s));
                 ShapeColor pinColor = cell.Colors.ContainsKey(pinName)
                     ? cell.Colors[pinName]
-                    : ShapeColor.Green;
+                    : DefaultColor;
 
                 s.transform.GetChild(0).gameObject.SetActive(false);
                 s.transform.GetChild(1).gameObject.SetActive(false);

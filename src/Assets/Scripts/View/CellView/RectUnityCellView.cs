@@ -11,28 +11,26 @@ namespace Assets.Scripts.View.CellView
 	{
         public override void ApplySideRotation(string sideStr, bool isMirrored)
         {
-            var transform = gameObject.transform;
-
-            var go = transform.Find("ShapeParts");
+            var shapeParts = gameObject.transform.Find("ShapeParts");
 
             switch ((Side) Enum.Parse(typeof (Side), sideStr))
             {
                 case Side.Right:
-                    go.SetLocalRotationZ(0);
+                    shapeParts.SetLocalRotationZ(0);
                     break;
                 case Side.Left:
-                    go.SetLocalRotationZ(180);
+                    shapeParts.SetLocalRotationZ(180);
                     break;
                 case Side.Up:
-                    go.SetLocalRotationZ(90);
+                    shapeParts.SetLocalRotationZ(90);
                     break;
                 case Side.Down:
-                    go.SetLocalRotationZ(-90);
+                    shapeParts.SetLocalRotationZ(-90);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
-            go.SetScaleX(isMirrored ? -1 : 1);
+            shapeParts.SetScaleX(isMirrored ? -1 : 1);
         }
 
         public override void UpdatePinSprites(PuzzleCell cell)

@@ -102,7 +102,7 @@ namespace Assets.Scripts.View.CellView
 
             // Refilled below only for three-sided cells; other cells are left with an empty map.
             cell.Sprites.Clear();
-            bool addcp = false;
+            bool addCentralPin = false;
 
             for (int i = 0; i < part.partSprites.Count; i++)
             {
@@ -117,7 +117,7 @@ namespace Assets.Scripts.View.CellView
                 {
                     if (cell.Behaviour is FlatTriCellBehaviour)
                     {
-                        addcp = true;
+                        addCentralPin = true;
                     }
                 }
 
@@ -161,7 +161,7 @@ namespace Assets.Scripts.View.CellView
                 }
             }
 
-            if (addcp)
+            if (addCentralPin)
             {
                 // Uses the first slot after the part sprites; with 3 part sprites that is child 3.
                 var cSprite = parts.GetChild(part.partSprites.Count).GetComponent<tk2dSprite>();
@@ -226,10 +226,7 @@ namespace Assets.Scripts.View.CellView
         /// </summary>
         public void UpdateStripes()
         {
-            var shape = ShapeObject;
-            var sprites = shape.GetComponentsInChildren<tk2dSprite>(true);
-
-            foreach (var sprite in sprites)
+            foreach (var sprite in ShapeObject.GetComponentsInChildren<tk2dSprite>(true))
             {
                 ProcessLines(sprite);
                 ProcessCurves(sprite);
