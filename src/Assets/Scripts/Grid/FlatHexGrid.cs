@@ -173,8 +173,7 @@ namespace Assets.Scripts.Grid {
 		public bool CheckConnections(Action callback)
 		{
 			//checking
-			var pinList = grid as IEnumerable<FlatHexPoint>;
-			foreach (var point in pinList)
+			foreach (var point in grid)
 			{
 				//cell
 				PuzzleCell cell = grid[point];

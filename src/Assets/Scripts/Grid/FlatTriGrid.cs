@@ -134,8 +134,7 @@ namespace Assets.Scripts.Grid
         public bool CheckConnections(Action callback)
         {
             //go through all cells
-            var pinList = grid as IEnumerable<FlatTriPoint>;
-            foreach (var point in pinList)
+            foreach (var point in grid)
             {
                 //set  false to check again
                 PuzzleCell cell = grid[point];

@@ -151,12 +151,7 @@ namespace Assets.Scripts.Grid
 
             // Points absent from the snapshot keep their current state.
             grid.Where(savedCells.ContainsKey).ToList()
-                .ForEach(point =>
-                {
-                    var cell = grid[point];
-                    var tpl = savedCells[point];
-                    FillWithJsonCell(cell, tpl);
-                });
+                .ForEach(point => FillWithJsonCell(grid[point], savedCells[point]));
         }
 
         public void FillWithJsonCell(PuzzleCell cell, JsonCell tpl)
@@ -303,15 +298,13 @@ namespace Assets.Scripts.Grid
             Dictionary<string, List<string>> possibleRotations,
             List<TPoint> processedCells)
         {
-            var parts = Parts;
-
             var neighbourPoints = GetNeighbours(point);
 
             // When filterNone is false, only the first 10 dictionary entries are candidates, in
             // dictionary order. When it is true, parts without pins are excluded.
             var filteredParts = !filterNone
-                ? parts.dictionary.ToList().Take(10).ToList()
-                : parts.dictionary.ToList().Where(
+                ? Parts.dictionary.ToList().Take(10).ToList()
+                : Parts.dictionary.ToList().Where(
                     pair => !string.IsNullOrEmpty(pair.Value.pins)).ToList();
 
             for (var i = 0; i < SideNumber; i++)
@@ -374,9 +367,7 @@ namespace Assets.Scripts.Grid
                 }
 
                 // A part survives only while at least one rotation remains for it at this point.
-                var notEmpty = !possibleRotations[rotationKey].IsEmpty();
-
-                return notEmpty;
+                return !possibleRotations[rotationKey].IsEmpty();
             }).ToList();
 
             return filteredParts;
@@ -416,9 +407,7 @@ namespace Assets.Scripts.Grid
                 }
 
 
-                var notEmpty = !possibleRotations[rotationKey].IsEmpty();
-
-                return notEmpty;
+                return !possibleRotations[rotationKey].IsEmpty();
             }).ToList();
 
             return filteredParts;

@@ -20,20 +20,18 @@ namespace Assets.Scripts.Grid
             // Throws if side is not a Side name. An unlisted enum value returns null.
             var dir = (Side)Enum.Parse(typeof (Side), side);
 
-            var pins = originalPins;
-
             switch (dir)
             {
                 case Side.Right:
-                    return pins;
+                    return originalPins;
                 case Side.Down:
                     // Each clockwise step from Right shifts the pins by one side, so Down is 1,
                     // Left is 2 and Up is 3.
-                    return pins.Shift(1);
+                    return originalPins.Shift(1);
                 case Side.Left:
-                    return pins.Shift(2);
+                    return originalPins.Shift(2);
                 case Side.Up:
-                    return pins.Shift(3);
+                    return originalPins.Shift(3);
             }
 
             return null;

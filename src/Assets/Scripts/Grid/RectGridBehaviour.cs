@@ -6,7 +6,6 @@ using Gamelogic.Grids;
 using Gamelogic.Utils;
 using UnityEngine;
 
-#pragma warning disable CS0612 // Type or member is obsolete
 namespace Assets.Scripts.Grid {
     /// <summary>
     /// Square-board setup: each cell has four sides, numbered 0 right, 1 down, 2 left, 3 up, and
@@ -129,16 +128,16 @@ namespace Assets.Scripts.Grid {
         /// </summary>
         public void GenerateHalf() {
             Reset();
-            var paintedSet = new Dictionary<RectPoint, RectPoint>();
+            var symMap = new Dictionary<RectPoint, RectPoint>();
             for (int x = 0; x < 2; x++) {
                 for (int y = 0; y < Height; y++) {
                     // Add throws on a duplicate key; keys are unique here because each (x, y) pair
                     // is visited once.
-                    paintedSet.Add(new RectPoint(x, y), new RectPoint(Width - 1 - x, y));
+                    symMap.Add(new RectPoint(x, y), new RectPoint(Width - 1 - x, y));
                 }
             }
 
-            Generate(paintedSet, grid.Where(point => point.X < 2), limit: 11);
+            Generate(symMap, grid.Where(point => point.X < 2), limit: 11);
         }
 
         public void GenerateAll() {
@@ -238,4 +237,3 @@ namespace Assets.Scripts.Grid {
         }
     }
 }
-#pragma warning restore CS0612 // Type or member is obsolete
