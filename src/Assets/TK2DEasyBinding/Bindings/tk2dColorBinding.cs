@@ -8,8 +8,8 @@ namespace Assets.TK2DEasyBinding.Bindings
 		public override void Init()
 		{
 			// Either component may be absent; Set colours whichever exist.
-			this.textMesh = base.GetComponent<tk2dTextMesh>();
-			this.sprite = base.GetComponent<tk2dBaseSprite>();
+			this.textMesh = GetComponent<tk2dTextMesh>();
+			this.sprite = GetComponent<tk2dBaseSprite>();
 		}
 
 		/// <summary>

@@ -19,7 +19,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 		public override void Init()
 		{
 			// Requires a BoxCollider on the same object or Set throws.
-			this.component = base.gameObject.GetComponent<BoxCollider>();
+			this.component = gameObject.GetComponent<BoxCollider>();
 		}
 
 		public override object Value()

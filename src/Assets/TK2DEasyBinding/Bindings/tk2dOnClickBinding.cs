@@ -8,7 +8,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 	{
 		public override void Init()
 		{
-			this.tk2dUiItem = base.GetComponent<tk2dUIItem>();
+			this.tk2dUiItem = GetComponent<tk2dUIItem>();
 		}
 
 		public override void Set(object value)

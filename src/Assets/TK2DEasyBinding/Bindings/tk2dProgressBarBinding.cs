@@ -6,7 +6,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 	{
 		public override void Init()
 		{
-			this.bar = base.GetComponent<tk2dUIProgressBar>();
+			this.bar = GetComponent<tk2dUIProgressBar>();
 		}
 
 		public override void Set(object value)

@@ -6,7 +6,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 	{
 		public override void Init()
 		{
-			this.sprite = base.GetComponent<tk2dBaseSprite>();
+			this.sprite = GetComponent<tk2dBaseSprite>();
 		}
 
 		public override void Set(object value)

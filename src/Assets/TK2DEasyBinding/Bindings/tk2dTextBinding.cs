@@ -4,7 +4,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 	{
 		public override void Init()
 		{
-			this.textMesh = base.GetComponent<tk2dTextMesh>();
+			this.textMesh = GetComponent<tk2dTextMesh>();
 		}
 
 		public override void Set(object value)

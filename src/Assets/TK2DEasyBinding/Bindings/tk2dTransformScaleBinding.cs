@@ -7,7 +7,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 		public void Set(float value)
 		{
 			// Z stays 1 so depth scaling is unaffected.
-			base.gameObject.transform.localScale = new Vector3(value, value, 1f);
+			gameObject.transform.localScale = new Vector3(value, value, 1f);
 			this.Scale = value;
 		}
 
