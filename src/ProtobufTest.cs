@@ -45,22 +45,22 @@ public class ProtobufTest : MonoBehaviour
     /// File.Create overwrites any existing file at path. The object's type must carry
     /// ProtoContract.
     /// </summary>
-    public static void Serialize(string path, object person)
+    public static void Serialize(string path, object obj)
     {
         using (FileStream file = File.Create(path))
         {
-            Serializer.Serialize(file, person); // protobuf-net magic	
+            Serializer.Serialize(file, obj); // protobuf-net magic	
         }
     }
 
     /// <summary>
     /// Writes under Assets/Resources, which is only writable in the editor, not in a built player.
     /// </summary>
-    public static void SerializeToResources(string path, object person)
+    public static void SerializeToResources(string path, object obj)
     {
         using (FileStream file = File.Create(Application.dataPath + "/Resources/" + path))
         {
-            Serializer.Serialize(file, person); // protobuf-net magic	
+            Serializer.Serialize(file, obj); // protobuf-net magic	
         }
     }
 

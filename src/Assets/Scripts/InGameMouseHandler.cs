@@ -64,8 +64,7 @@ namespace Assets.Scripts
             if (go == null) return;
 
             Vector3 curScreenPoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z);
-            Vector3 pos = Camera.main.ScreenToWorldPoint(curScreenPoint) + offset;
-            tr.position = pos;
+            tr.position = Camera.main.ScreenToWorldPoint(curScreenPoint) + offset;
 
             Vector3 worldPosition = GridBuilderUtils.ScreenToWorld(root, Input.mousePosition);
 

@@ -11,23 +11,23 @@ namespace Assets.Scripts.Utils {
 			var hours = seconds/3600;
 			var days = hours/24;
 			
-			var daysRest = hours%24;
+			var restHours = hours%24;
 			
 			var minutes = (seconds%3600)/60;
-			var toMinute = (seconds%3600)%60;
+			var restSeconds = (seconds%3600)%60;
 			
 			string res = string.Empty;
 			
 			if (days>0)
 				res += days + LocalizationManager.GetTranslation("d") + " ";
 			
-			res += daysRest == 0 ? string.Empty : daysRest + LocalizationManager.GetTranslation("h") + " ";
+			res += restHours == 0 ? string.Empty : restHours + LocalizationManager.GetTranslation("h") + " ";
 			
 			if (days == 0)
-				res += daysRest == 0 && minutes == 0 || daysRest>0 && minutes == 0 ? string.Empty : minutes + LocalizationManager.GetTranslation("m") + " ";
+				res += restHours == 0 && minutes == 0 || restHours>0 && minutes == 0 ? string.Empty : minutes + LocalizationManager.GetTranslation("m") + " ";
 
 			if (hours <= 0 && minutes <=3)
-				res += toMinute + LocalizationManager.GetTranslation("s");
+				res += restSeconds + LocalizationManager.GetTranslation("s");
 			
 			return res;
 		}

@@ -86,23 +86,22 @@ namespace Assets.Scripts.View.Handler
                 bool canOpen = Mathf.Clamp(save.GetCompletedOfPack(1).Count(), 0, 30) == 30;
                 
                 // If the regular lock is inactive, the lock in the WebGL layout is used instead.
-                var pack = binding.Transform(() => PacksView.Pack2).Find("Lock");
-                if (!pack.gameObject.activeInHierarchy)
+                var packLock = binding.Transform(() => PacksView.Pack2).Find("Lock");
+                if (!packLock.gameObject.activeInHierarchy)
                 {
-                    pack = binding.Transform(propertyExpression).Find("WebGLVersion/Button2/Lock");
+                    packLock = binding.Transform(propertyExpression).Find("WebGLVersion/Button2/Lock");
                 }
                 
                 if (!canOpen)
                 {
-                    pack.DOShakePosition(0.5f, new Vector3(25, 0), vibrato: 10, randomness: 45);
+                    packLock.DOShakePosition(0.5f, new Vector3(25, 0), vibrato: 10, randomness: 45);
                 }
                 else
                 {
                     // The unlock event is saved at once, but the pack shows as open only after the
                     // 0.5 s fade completes.
-                    pack.gameObject.GetComponentsInChildren<Image>().ToList().ForEach(x => x.DOFade(0, 0.5f));
-                    var val = pack.gameObject.GetComponent<Image>();
-                    val.DOFade(0, 0.5f).OnComplete(() => binding.SetVisible(() => PacksView.IsPack2Open, true));
+                    packLock.gameObject.GetComponentsInChildren<Image>().ToList().ForEach(x => x.DOFade(0, 0.5f));
+                    packLock.gameObject.GetComponent<Image>().DOFade(0, 0.5f).OnComplete(() => binding.SetVisible(() => PacksView.IsPack2Open, true));
                     Singleton<SoundController>.Instance.Play("MAGIC_SPELL_Flyby_Whoosh_Airy_Pad_stereo");
                     save.events.Add(OpenPack2Event);
                     save.Commit();
@@ -115,21 +114,20 @@ namespace Assets.Scripts.View.Handler
                     Mathf.Clamp(save.GetCompletedOfPack(1).Count() + save.GetCompletedOfPack(2).Count(), 0, Pack3_OpenThreshold) ==
                     Pack3_OpenThreshold;
                 
-                var pack = binding.Transform(() => PacksView.Pack3).Find("Lock");
-                if (!pack.gameObject.activeInHierarchy)
+                var packLock = binding.Transform(() => PacksView.Pack3).Find("Lock");
+                if (!packLock.gameObject.activeInHierarchy)
                 {
-                    pack = binding.Transform(propertyExpression).Find("WebGLVersion/Button3/Lock");
+                    packLock = binding.Transform(propertyExpression).Find("WebGLVersion/Button3/Lock");
                 }
                 
                 if (!canOpen)
                 {
-                    pack.DOShakePosition(0.5f, new Vector3(25, 0), vibrato: 10, randomness: 45);
+                    packLock.DOShakePosition(0.5f, new Vector3(25, 0), vibrato: 10, randomness: 45);
                 }
                 else
                 {
-                    pack.gameObject.GetComponentsInChildren<Image>().ToList().ForEach(x => x.DOFade(0, 0.5f));
-                    var val = pack.gameObject.GetComponent<Image>();
-                    val.DOFade(0, 0.5f).OnComplete(() => binding.SetVisible(() => PacksView.IsPack3Open, true));
+                    packLock.gameObject.GetComponentsInChildren<Image>().ToList().ForEach(x => x.DOFade(0, 0.5f));
+                    packLock.gameObject.GetComponent<Image>().DOFade(0, 0.5f).OnComplete(() => binding.SetVisible(() => PacksView.IsPack3Open, true));
                     Singleton<SoundController>.Instance.Play("MAGIC_SPELL_Flyby_Whoosh_Airy_Pad_stereo");
                     save.events.Add(OpenPack3Event);
                     save.Commit();
