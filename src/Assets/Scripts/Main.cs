@@ -671,8 +671,8 @@ namespace Assets.Scripts
             {
                 gridSetup.ForEachCell(puzzleCell =>
                 {
-                    var i1 = save.lastLevelPlayedCellIndexes[index++];
-                    gridSetup.FillWithJsonCell(puzzleCell, jsonLevel.cells[i1]);
+                    var cellIndex = save.lastLevelPlayedCellIndexes[index++];
+                    gridSetup.FillWithJsonCell(puzzleCell, jsonLevel.cells[cellIndex]);
                 });
 
                 // The fixed indexes are flat positions in the same ForEachCell order. The counter
@@ -695,16 +695,16 @@ namespace Assets.Scripts
                 // puzzleCellsIndexes.
                 gridSetup.ForEachCell(puzzleCell =>
                 {
-                    int ir;
+                    int cellIndex;
                     if (IsEditorMode)
                     {
-                        ir = index++;
+                        cellIndex = index++;
                     }
                     else
                     {
-                        ir = jsonLevel.puzzleCellsIndexes[index++];
+                        cellIndex = jsonLevel.puzzleCellsIndexes[index++];
                     }
-                    gridSetup.FillWithJsonCell(puzzleCell, jsonLevel.cells[ir]);
+                    gridSetup.FillWithJsonCell(puzzleCell, jsonLevel.cells[cellIndex]);
                 });
             }
 
