@@ -229,10 +229,7 @@ namespace Assets.Scripts.Grid
                 
                 // A point with no border side and no placed neighbour went through no filter, so
                 // its parts get every rotation here.
-                if (!possibleRotations.ContainsKey(rotationKey))
-                {
-                    possibleRotations.Add(rotationKey, AvailableRotations);
-                }
+                AddAllRotationsIfMissing(possibleRotations, rotationKey);
 
                 Debug.Log("key: " + rotationKey + " rotations: " + possibleRotations[rotationKey].ListToString());
                 
@@ -262,6 +259,16 @@ namespace Assets.Scripts.Grid
 
         private static string RotationKey(KeyValuePair<string, JsonPuzzlePart> pair, TPoint point)
             => RotationKey(pair.Key, point);
+
+        private void AddAllRotationsIfMissing(Dictionary<string, List<string>> possibleRotations, string rotationKey)
+        {
+            if (!possibleRotations.ContainsKey(rotationKey))
+            {
+                // This stores the AvailableRotations instance itself, and later removals mutate
+                // it, so each derived property returns a new list.
+                possibleRotations.Add(rotationKey, AvailableRotations);
+            }
+        }
 
         public void NarrowBuild(ConstructorGrid constructorGrid)
         {
@@ -342,12 +349,7 @@ namespace Assets.Scripts.Grid
             {
                 var rotationKey = RotationKey(pair, point);
 
-                if (!possibleRotations.ContainsKey(rotationKey))
-                {
-                    // This stores the AvailableRotations instance itself, and later removals
-                    // mutate it, so each derived property returns a new list.
-                    possibleRotations.Add(rotationKey, AvailableRotations);
-                }
+                AddAllRotationsIfMissing(possibleRotations, rotationKey);
 
                 // The loop iterates over a copy because rotations are removed from the live list
                 // inside it.
@@ -388,10 +390,7 @@ namespace Assets.Scripts.Grid
             {
                 var rotationKey = RotationKey(pair, point);
                 
-                if (!possibleRotations.ContainsKey(rotationKey))
-                {
-                    possibleRotations.Add(rotationKey, AvailableRotations);
-                }
+                AddAllRotationsIfMissing(possibleRotations, rotationKey);
 
                 var rotationsCopy = new List<string>(possibleRotations[rotationKey]);
                 foreach (var rotation in rotationsCopy)
